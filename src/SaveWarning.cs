@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+
+public class SaveWarning : MonoBehaviour, ILocalizationObsever
+{
+    public Button okButton;
+    public Text warningTitletext;
+    public Text warningContentsText;
+    public Text okText;
+
+    UnityAction okAction;
+
+    void Awake()
+    {
+        okButton.onClick.AddListener(OkButtonEvent);
+        // Texts are localized once at Awake; this observer is not registered here, so later
+        // language changes are not applied.
+        Notify();
+    }
+
+    /// <summary>
+    /// okAction must be set before the button is pressed; it is not given a default.
+    /// </summary>
+    public void Init(UnityAction okAction)
+    {
+        this.okAction = okAction;
+    }
+
+    public void Notify()
+    {
+        warningTitletext.text = LocalizationManager.instance.GetLocalizedValue("SAVE_WARNING_TITLE");
+        warningContentsText.text = LocalizationManager.instance.GetLocalizedValue("SAVE_WARNING_CONTENTS");
+        okText.text = LocalizationManager.instance.GetLocalizedValue("SAVE_WARNING_OK");
+    }
+
+    void OkButtonEvent()
+    {
+        okAction();
+    }
+}
