@@ -16,7 +16,7 @@ public class CutScene : MonoBehaviour
         bool isEnadbleBGM = SecurityPlayerPrefs.GetNonSecBool(SecurityPlayerPrefs.Keys.IS_ENABLE_BGM, true);
         bool isEnadbleSFX = SecurityPlayerPrefs.GetNonSecBool(SecurityPlayerPrefs.Keys.IS_ENABLE_SFX, true);
 
-        if (isEnadbleBGM)
+        if (!isEnadbleBGM)
         {
             for(int i = 0; i < bgmSources.Length; i++)
             {
@@ -31,7 +31,7 @@ public class CutScene : MonoBehaviour
             }
         }
 
-        if (isEnadbleSFX)
+        if (!isEnadbleSFX)
         {
             for(int i = 0; i < sfxSources.Length; i++)
             {

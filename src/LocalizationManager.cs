@@ -12,12 +12,17 @@ public class LocalizationManager : MonoBehaviour
     public static LocalizationManager instance { get; private set; }
     public string[] languageArray;
     public string localLanguage;
+    private List<ILocalizationObsever> observers = new List<ILocalizationObsever>();
+    public bool IsReady
+    {
+        get => dictionary != null;
+    }
     void Awake()
     {
         DontDestroyOnLoad(this.gameObject);
         var _instance = GameObject.FindObjectsOfType<LocalizationManager>();
 
-        if (_instance != null && _instance.Length >= 1)
+        if (_instance != null && _instance.Length > 1)
         {
             if (_instance.Length > 1)
             {
@@ -26,7 +31,7 @@ public class LocalizationManager : MonoBehaviour
                     // Returns as soon as any found instance, including this one, is in the same
                     // scene as this object, so instance is left unset and Init is not run on this
                     // path.
-                    if (_instance[i].scene.buildIndex == gameObject.scene.buildIndex)
+                    if (_instance[i].gameObject.scene.buildIndex == gameObject.scene.buildIndex)
                     {
                         return;
                     }
@@ -43,8 +48,6 @@ public class LocalizationManager : MonoBehaviour
 
     void Init()
     {
-        // Init picks "KR" when the preference is empty, but LoadLocalization reads the preference
-        // again and does not see that default.
         localLanguage = PlayerPrefs.GetString("Localization");
         if (localLanguage.Equals(""))
         {
@@ -56,7 +59,6 @@ public class LocalizationManager : MonoBehaviour
     public void LoadLocalization()
     {
         dictionary = new Dictionary<string, string>();
-        localLanguage = PlayerPrefs.GetString("Localization");
         // The stored language must be one of languageArray; otherwise IndexOf returns -1 and the
         // array index throws.
         TextAsset localLanguageTextAsset = Resources.Load("localization/Localization_" +languageArray[Array.IndexOf(languageArray, localLanguage)]) as TextAsset;
@@ -64,6 +66,15 @@ public class LocalizationManager : MonoBehaviour
         // will come out garbled.
         var readerKR = new System.IO.StreamReader(new System.IO.MemoryStream(localLanguageTextAsset.bytes), System.Text.Encoding.GetEncoding("euc-kr"));
         dictionary = JSONParser.ParseValue(readerKR.ReadToEnd()).CovertToDictionary();
+        foreach (ILocalizationObsever observer in observers)
+        {
+            observer.Notify();
+        }
+    }
+
+    public void registerObserver(ILocalizationObsever observer)
+    {
+        observers.Add(observer);
     }
 
     /// <summary>

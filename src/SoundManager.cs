@@ -184,5 +184,11 @@ public class SoundManager : MonoBehaviour
     {
         PlaySingle(GameData.instance.AudioClipFileDic[buttonSoundFileName]);
     }
+
+    public void PlaySingleShake(string audioClipFileName)
+    {
+        PlaySingle(GameData.instance.AudioClipFileDic[audioClipFileName]);
+        Util.Vibe();
+    }
     #endregion
 }

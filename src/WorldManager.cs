@@ -96,6 +96,7 @@ public class WorldManager : MonoBehaviour
             StartTime();
             player.StartTime();
         });
+        CanvasManager.instance.homeTitleUI.gameObject.SetActive(true);
     }
 
     void Update()

@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+// The CanvasManager prefab: one inactive child per UI it holds, named after the UI's class
+// (a plain GameObject field: after the field), with the children their fields hold, named after the fields.
+public static class CanvasPrefab
+{
+    public const string TitleMusic = "bgm_title", ButtonSound = "sfx_button", ToastSound = "sfx_toast";
+
+    public static GameObject Make()
+    {
+        var canvas = Host.NewPrefab("Canvas");
+        Builder.Fill(canvas, typeof(CanvasManager), Special, classNames: true);
+        var ui = canvas.GetComponent<CanvasManager>();
+        var tutorial = ui.tutorialUI;
+        foreach (var f in typeof(TutorialUI).GetFields())
+            if (f.FieldType == typeof(UnityEngine.UI.Text) && f.Name[0] == 'p')
+                ((Component)f.GetValue(tutorial)).transform.SetParent(tutorial.pages[f.Name[1] - '1'].transform, false);
+        var effect = ui.dialogueEffectUI;
+        foreach (var c in new Component[] { ui.npcLikeListUI.npcDialogueLogUI, effect.heartImage, effect.badImage, effect.fistImage })
+            c.gameObject.SetActive(false);
+        foreach (var panel in Builder.Children(canvas.transform)) panel.gameObject.SetActive(false);
+        return Rects(canvas);
+    }
+
+    // UI objects have a RectTransform.
+    static GameObject Rects(GameObject root)
+    {
+        foreach (var t in Builder.Descendants(root.transform).Append(root.transform).ToList()) Builder.Add<RectTransform>(t.gameObject);
+        return root;
+    }
+
+    static object Special(Type owner, FieldInfo f) => (owner.Name + "." + f.Name) switch
+    {
+        "HomeTitleUI.backgroundFileName" or "SettingUI.backgroundFileName" => TitleMusic,
+        "ToastPopUpUI.toastPopUpSound" => ToastSound,
+        "ToastPopUpUI.appearTime" => 2f,
+        "EndingUI.fastScrollSpeed" => 300f,
+        "ItemUsePopUpUI.itemArgumentName" => "%ITEM%",
+        "FadeInFadeOutUI.fadeOutTime" or "FadeInFadeOutUI.fadeInTime" => 0.5f,
+        "EndingCollectionUI.endingButtonPrefab" => Rects(Builder.Prefab(typeof(EndingButtonUI))),
+        "NpcLikeListUI.npcButtonUIPrefab" => Rects(Builder.Prefab(typeof(NpcButtonUI))),
+        "NpcLikeInfoUI.npcLikeItemButtonUIPrefab" => Rects(Builder.Prefab(typeof(NpcLikeItemButtonUI))),
+        _ => null,
+    };
+}

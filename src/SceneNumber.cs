@@ -1,0 +1,8 @@
+/// <summary>
+/// Build indexes of the scenes.
+/// </summary>
+public enum SceneNumber
+{
+    ENTRY,
+    MAIN
+}

@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts a fresh world for a test, with its own prefs and cloud folders, through the host's scenes.
+public static class Game
+{
+    public static string Boot(string prefs = null)
+    {
+        Host.PrefsFolder = prefs ?? NewFolder();
+        Host.CloudFolder = NewFolder();
+        Runner.Boot();
+        return Runner.BootOutput;
+    }
+
+    public static string NewFolder()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        return path;
+    }
+
+    public static string Run(params string[] lines)
+    {
+        string output = "";
+        foreach (string line in lines) output += Runner.Exec(line);
+        return output;
+    }
+}
