@@ -21,8 +21,20 @@ public static class CanvasPrefab
         var effect = ui.dialogueEffectUI;
         foreach (var c in new Component[] { ui.npcLikeListUI.npcDialogueLogUI, effect.heartImage, effect.badImage, effect.fistImage })
             c.gameObject.SetActive(false);
+        SleepClips(ui.sleepUI);
         foreach (var panel in Builder.Children(canvas.transform)) panel.gameObject.SetActive(false);
         return Rects(canvas);
+    }
+
+    // SleepUI's clips: the moon offers only the ad start, the sun (wait over) only the plain start.
+    static void SleepClips(SleepUI sleep)
+    {
+        sleep.gameObject.AddComponent<ClipObjects>();
+        var c = new RuntimeAnimatorController(nameof(SleepUI));
+        c.AddState(SleepUI.STATE_SLEEPING_UI_LUNAR, 1f, false).AddEvent(0f, "Hide", "startButton").AddEvent(0f, "Show", "startAdButton");
+        c.AddState(SleepUI.STATE_SLEEPING_UI_SUN, 1f, false).AddEvent(0f, "Show", "startButton").AddEvent(0f, "Hide", "startAdButton");
+        c.AddState(SleepUI.STATE_SLEEPING_UI_NO_ADS, 1f, false);
+        sleep.GetComponent<Animator>().runtimeAnimatorController = c;
     }
 
     // UI objects have a RectTransform.
@@ -45,4 +57,15 @@ public static class CanvasPrefab
         "NpcLikeInfoUI.npcLikeItemButtonUIPrefab" => Rects(Builder.Prefab(typeof(NpcLikeItemButtonUI))),
         _ => null,
     };
+}
+
+// What an animation clip does to its object's children: the state events turn a named child on or off.
+public class ClipObjects : MonoBehaviour
+{
+    void Show(string child) => Set(child, true);
+    void Hide(string child) => Set(child, false);
+    void Set(string child, bool on)
+    {
+        foreach (var t in Builder.Children(transform)) if (t.name == child) t.gameObject.SetActive(on);
+    }
 }
