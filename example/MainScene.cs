@@ -12,7 +12,7 @@ public static class MainScene
         Builder.Obj("NpcManager").AddComponent<NpcManager>().npcPrefab = NpcPrefab();
         var upgrade = Builder.Obj("SavePointUpgradeManager").AddComponent<SavePointUpgradeManager>();
         upgrade.npcSound = "sfx_upgrade_npc";
-        upgrade.savePoint = Solid(Obj("savePoint", "SavePoint", "save_point_1"), 1, 1, 3).AddComponent<SavePoint>();
+        upgrade.savePoint = Solid(Obj("savePoint", "SavePoint", "save_point_1"), 0.8f, 0.5f, 0.9f).AddComponent<SavePoint>();
         upgrade.savePointUpgradeNpc = Solid(Obj("savePointUpgradeNpc", "SavePointUpgradeNpc", "upgrade_npc"), 1, 1, 2.5f);
         Builder.Obj("NpcLikeItemADManager").AddComponent<NpcLikeItemADManager>();
         Builder.Obj("BackButtonManager").AddComponent<BackButtonManager>();
