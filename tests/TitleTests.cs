@@ -40,7 +40,7 @@ public class TitleTests
         SetDayBeforeLast();
         NpcManager.instance.NpcPool["NPC_7"].LikeLevel = GameData.instance.GetSystem().npcEndingLikeLevel;
         StartFirstDay();
-        string cut = Game.Run("tap 0 0", "click PopUpUI/okButton", "wait 1.2", "show");
+        string cut = Game.Run("tap 0 0", "wait 0.4", "tap 0 0", "click PopUpUI/okButton", "wait 1.2", "show");
         Assert.Contains("CutSceneDialogueUI/speakerText \"에밀리\"", cut);
         Assert.Contains("portraitImage sprite npc_7_portrait_3", cut);
         Assert.Contains("world CutScene cutscene_2(Clone)", cut);
