@@ -10,7 +10,7 @@ public static class Art
 {
     static readonly string[] InspectorClips = { "bgm_title", "bgm_day", "bgm_rain", "bgm_night", "bgm_cutscene", "bgm_ending",
         "sfx_button", "sfx_toast", "sfx_car", "sfx_car_hit", "sfx_pickup", "sfx_supplier", "sfx_punch", "sfx_upgrade_npc",
-        "gameSound_synthetic_bar" };
+        "gameSound_synthetic_bar", "sfx_heart" };
     static readonly string[] InspectorSprites = { "player", "npc", "item", "special_item", "supplier", "save_point", "upgrade_npc",
         "tooltip", "icon", "target", "wall", "light", "tree", "car_left_bottom", "car_right_top", "cutscene", "ending" };
     // controller name -> states "name:length[:loop][@time=Method]...", the first being the default

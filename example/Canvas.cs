@@ -7,7 +7,7 @@ using UnityEngine;
 // (a plain GameObject field: after the field), with the children their fields hold, named after the fields.
 public static class CanvasPrefab
 {
-    public const string TitleMusic = "bgm_title", ButtonSound = "sfx_button", ToastSound = "sfx_toast";
+    public const string TitleMusic = "bgm_title", ButtonSound = "sfx_button", ToastSound = "sfx_toast", HeartSound = "sfx_heart";
 
     public static GameObject Make()
     {
@@ -21,6 +21,13 @@ public static class CanvasPrefab
         var effect = ui.dialogueEffectUI;
         foreach (var c in new Component[] { ui.npcLikeListUI.npcDialogueLogUI, effect.heartImage, effect.badImage, effect.fistImage })
             c.gameObject.SetActive(false);
+        // the heart animation names its sound for AudioAnimationEvent
+        effect.gameObject.AddComponent<AudioAnimationEvent>();
+        var fx = effect.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(nameof(DialogueEffectUI));
+        fx.AddState(DialogueEffectUI.STATE_HEART_UP, 1f, false).AddEvent(0.1f, "PlaySingle", HeartSound);
+        fx.AddState(DialogueEffectUI.STATE_BAD_UP, 1f, false);
+        fx.AddState(DialogueEffectUI.STATE_FIST_UP, 1f, false);
+        canvas.AddComponent<FontFilterModePoint>().fonts = new[] { new Font("font") };
         foreach (var panel in Builder.Children(canvas.transform)) panel.gameObject.SetActive(false);
         return Rects(canvas);
     }

@@ -41,6 +41,12 @@ public static class MainScene
         world.BackgroundCamera.transform.position = new Vector3(0, 0, -10);
         world.BackgroundCamera.AddComponent<Camera>().orthographicSize = 5.4f;
         world.cars = new[] { CarObject(-12, -4), CarObject(13.5f, 0.5f) };
+        var clouds = Obj("clouds", null, null, null, 0, 3).AddComponent<Scroller>();
+        clouds.scrollSpeed = 0.5f;
+        clouds.tileSizeZ = 1f;
+        var touch = Builder.Obj("TouchEffectUI").AddComponent<TouchEffectUI>();
+        touch.touchEffect = Builder.Obj("touchEffect", touch.transform);
+        touch.touchEffect.AddComponent<Animator>().runtimeAnimatorController = Builder.Controller("touch_effect", "Play");
     }
 
     // An object with a tag and a placeholder sprite, under parent at (x, y); Prefab: the same kept out of the scenes.
@@ -107,6 +113,7 @@ public static class MainScene
         var p = Prefab("Npc", "Npc", "npc");
         p.AddComponent<Animator>();
         p.AddComponent<CapsuleCollider2D>().size = new Vector2(1, 2);
+        p.AddComponent<PixelSnap>();
         var npc = p.AddComponent<Npc>();
         npc.punchSoundFileName = "sfx_punch";
         npc.toolTip = Obj("toolTip", null, "tooltip", p, 0, 1.3f);

@@ -32,12 +32,11 @@ public class UITyper : MonoBehaviour
         gameObject.transform.localScale = new Vector3(padding, padding, padding);
 
         yield return new WaitForSecondsRealtime(0.2f);
-        // Each pass writes the prefix back into text.text, so the loop test measures the shortened
-        // text. For "ABC", the first pass leaves "A" and signCount 1, and the loop ends.
-        while (signCount < text.text.Length)
+        string contents = text.text;
+        while (signCount < contents.Length)
         {
             signCount += 1;
-            text.text = text.text.Substring(0, signCount);
+            text.text = contents.Substring(0, signCount);
             yield return new WaitForSecondsRealtime(speed);
         }
         // The sound pulse is started as a new coroutine, so Typing does not wait for it.
