@@ -155,6 +155,7 @@ public class PlayTests
     public void J8_DayFillsTheClock_NightComes_WarningToast_SleeplessNightCosts_RainyDay_DeathAtNightEnd()
     {
         StartDay1();
+        GameData.instance.GetSystem().waitTime = 0;
         Assert.False(GameCamera.instance.rainMask.activeSelf);
         float clock = UI.gameUI.timeSlider.value;
         Game.Run("wait 1.2");
