@@ -371,6 +371,8 @@ public class Npc : MonoBehaviour
                         LikeDecExp(GameData.instance.GetSystem().badPresentLikeExp);
                     }
                     CanvasManager.instance.dialoguePresentUI.SetDialogue(dialogueList, Id, LikeLevel, () => { CanvasManager.instance.dialogueBackgroundUI.gameObject.SetActive(false); CanvasManager.instance.dialoguePresentUI.gameObject.SetActive(false); });
+                    WorldManager.instance.StartTime();
+                    WorldManager.instance.Player.StartTime();
                     SetNpcAnimator();
                     break;
                 // An unknown type leaves dialogueList null, so the logging loop below throws.
