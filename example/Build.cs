@@ -101,7 +101,8 @@ public static class Builder
     public static GameObject Prefab<T>(Action<T> after = null, Resolver special = null) where T : Component
     {
         var p = Host.NewPrefab(typeof(T).Name);
-        after?.Invoke(Fill<T>(p, special));
+        var c = Fill<T>(p, special);
+        after?.Invoke(c);
         return p;
     }
 
