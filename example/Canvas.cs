@@ -18,6 +18,7 @@ public static class CanvasPrefab
         foreach (var f in typeof(TutorialUI).GetFields())
             if (f.FieldType == typeof(UnityEngine.UI.Text) && f.Name[0] == 'p')
                 ((Component)f.GetValue(tutorial)).transform.SetParent(tutorial.pages[f.Name[1] - '1'].transform, false);
+        ui.saveCloudUI.LoadingText.transform.SetParent(ui.saveCloudUI.loadingPanel.transform, false);
         var effect = ui.dialogueEffectUI;
         foreach (var c in new Component[] { ui.npcLikeListUI.npcDialogueLogUI, effect.heartImage, effect.badImage, effect.fistImage })
             c.gameObject.SetActive(false);
