@@ -24,7 +24,7 @@ public class ServiceTests : IDisposable
     static string L(string key) => LocalizationManager.instance.GetLocalizedValue(key);
     static string Status => CanvasManager.instance.saveCloudUI.statusText.text;
     static void StartFirstGame() => Run("click startGameButton", "click TutorialUI/exitButton", "wait 2", "click skipButton", "wait 3");
-    static void SleepAtSavePoint() => Run("tap 0 0", "click PopUpUI/okButton", "wait 2");
+    static void SleepAtSavePoint() => Run("tap 0 0", "wait 0.4", "tap 0 0", "click PopUpUI/okButton", "wait 2");
     static string[] Ads(string output) => Regex.Matches(output, @"ad: (\w+)").Select(m => m.Groups[1].Value).ToArray();
     static int Rewards => NpcLikeItemADManager.instance.NpcItemAdDictionary["NPC_7"].Values.Count(v => v);
     static string Ad(string content, int n = 0) => Run($"click npcLikeInfoUI/{content}/NpcLikeItemButtonUI(Clone)[{n}]", "wait 0.2");
