@@ -23,6 +23,9 @@ public static class CanvasPrefab
         foreach (var c in new Component[] { ui.npcLikeListUI.npcDialogueLogUI, effect.heartImage, effect.badImage, effect.fistImage })
             c.gameObject.SetActive(false);
         SleepClips(ui.sleepUI);
+        // the choice menu's labels are inspector texts: the code never sets them
+        var select = ui.dialogueSelectUI;
+        (select.LeaveText.text, select.LikeText.text, select.PresentText.text) = ("떠나기", "이야기하기", "선물하기");
         // the heart animation names its sound for AudioAnimationEvent
         effect.gameObject.AddComponent<AudioAnimationEvent>();
         var fx = effect.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(nameof(DialogueEffectUI));
