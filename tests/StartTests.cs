@@ -14,6 +14,7 @@ public class StartTests
     static float TimeOfDay => CanvasManager.instance.gameUI.timeSlider.value;
 
     [Fact]
+    // J1, and the host test: the host's scenes reach the title with its texts and music.
     public void StartLoadsTheDataAndShowsTheTitleWithItsMusic()
     {
         string boot = Game.Boot();
