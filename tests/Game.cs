@@ -22,6 +22,10 @@ public static class Game
         return path;
     }
 
+    // A new game from the title: the tutorial exited, the opening cut scene skipped, day 1 past the wake-up animation.
+    public static string DayOne() => Run("click HomeTitleUI/startGameButton", "click TutorialUI/exitButton", "wait 2",
+        "click CutSceneDialougeSkipUI/skipButton", "wait 3");
+
     public static string Run(params string[] lines)
     {
         string output = "";

@@ -13,8 +13,7 @@ public class NpcTests
     static void Start()
     {
         Game.Boot();
-        R("click HomeTitleUI/startGameButton", "wait 1", "click TutorialUI/exitButton", "wait 1",
-          "click CutSceneDialougeSkipUI/skipButton", "wait 3");
+        Game.DayOne();
     }
 
     // Taps an NPC in range, skips its typing and reads on.

@@ -20,7 +20,7 @@ public class PlayTests
     static void StartDay1()
     {
         Game.Boot();
-        Game.Run("click startGameButton", "click exitButton", "wait 2", "click skipButton", "wait 3");
+        Game.DayOne();
         Assert.Equal(1, WorldManager.instance.Day);
     }
 

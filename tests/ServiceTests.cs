@@ -23,7 +23,6 @@ public class ServiceTests : IDisposable
     static string Run(params string[] lines) => Game.Run(lines);
     static string L(string key) => LocalizationManager.instance.GetLocalizedValue(key);
     static string Status => CanvasManager.instance.saveCloudUI.statusText.text;
-    static void StartFirstGame() => Run("click startGameButton", "click TutorialUI/exitButton", "wait 2", "click skipButton", "wait 3");
     static void SleepAtSavePoint() => Run("tap 0 0", "wait 0.4", "tap 0 0", "click PopUpUI/okButton", "wait 2");
     static string[] Ads(string output) => Regex.Matches(output, @"ad: (\w+)").Select(m => m.Groups[1].Value).ToArray();
     static int Rewards => NpcLikeItemADManager.instance.NpcItemAdDictionary["NPC_7"].Values.Count(v => v);
@@ -38,7 +37,7 @@ public class ServiceTests : IDisposable
         Run("click cloudSaveButton", "click downloadButton", "click SaveWarning/okButton");
         Assert.Equal(L("SAVE_CLOUD_UI_NO_DATA"), Status);
         Run("click SaveCloudUI/exitButton");
-        StartFirstGame();
+        Game.DayOne();
         SleepAtSavePoint();
         Run("click SleepUI/titleButton", "click cloudSaveButton");
         var shown = CanvasManager.instance.saveCloudUI.loadingPanel.AddComponent<Shown>();
@@ -51,7 +50,7 @@ public class ServiceTests : IDisposable
         // Another device, which has begun its own game (an item seen through an ad, then back to the title).
         Game.Boot();
         Host.CloudFolder = cloud;
-        StartFirstGame();
+        Game.DayOne();
         Run("click npcListButton");
         Ad("loveContent");
         Assert.Equal(1, Rewards);
@@ -69,7 +68,7 @@ public class ServiceTests : IDisposable
     public void FailedSignInIsReportedAndNothingIsTransferred()
     {
         Game.Boot();
-        StartFirstGame();
+        Game.DayOne();
         SleepAtSavePoint();
         string save = PlayerPrefs.GetString("OBJECT_WORLD_DATA");
         PlayGamesPlatform.SignInResult = GooglePlayGames.BasicApi.SignInStatus.Canceled;
@@ -86,7 +85,7 @@ public class ServiceTests : IDisposable
     public void AdProvidersTakeTurnsAndASkippedOrFailedAdGoesOnWithoutReward()
     {
         Game.Boot();
-        StartFirstGame();
+        Game.DayOne();
         Run("click npcListButton");
         string[] first = Ads(Ad("loveContent"));
         Assert.Equal(1, Rewards);
@@ -119,7 +118,7 @@ public class ServiceTests : IDisposable
     {
         RewardBasedVideoAd.NextLoadFails = true;
         Game.Boot();
-        StartFirstGame();
+        Game.DayOne();
         Run("click npcListButton");
         Assert.Equal(new[] { "unity" }, Ads(Ad("loveContent")));
         Assert.Equal(new[] { "unity" }, Ads(Ad("hateContent")));
@@ -139,7 +138,7 @@ public class ServiceTests : IDisposable
 
         UTime.UtcNowOverride = null;
         Game.Boot();
-        StartFirstGame();
+        Game.DayOne();
         SleepAtSavePoint();
         UTime.UtcNowOverride = DateTime.UtcNow.AddSeconds(-60);
         Assert.Contains("quit", Run("pause", "resume"));
@@ -149,7 +148,7 @@ public class ServiceTests : IDisposable
     public void ClockCheckToleratesThirtySecondsAndSkipsTheReturnFromAnAd()
     {
         Game.Boot();
-        StartFirstGame();
+        Game.DayOne();
         SleepAtSavePoint();
         UTime.UtcNowOverride = DateTime.UtcNow.AddSeconds(-20);
         Assert.DoesNotContain("quit", Run("pause", "resume"));

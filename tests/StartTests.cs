@@ -5,9 +5,6 @@ using Xunit;
 // Jobs of issue 6: start (J1), new game (J2), continue (J3), sleep (J9), pause (J12).
 public class StartTests
 {
-    // New game without a save: tutorial exit, cut scene skipped, fade, day 1 past the wake-up animation.
-    static void DayOne() => Game.Run("click startGameButton", "click exitButton", "wait 1.2", "click skipButton", "wait 2");
-
     // Walks up to the save point (the first tap walks into range), taps it and sleeps.
     static string Sleep() => Game.Run("tap 0 0", "wait 0.4", "tap 0 0", "click okButton", "wait 1.2", "show");
 
@@ -84,7 +81,7 @@ public class StartTests
     {
         string prefs = Game.NewFolder();
         Game.Boot(prefs);
-        DayOne();
+        Game.DayOne();
         Sleep();
         Game.Boot(prefs);
         string s = Game.Run("show");
@@ -106,7 +103,7 @@ public class StartTests
     public void WhenTheWaitEndsOnTheTitleStartFadesStraightIntoTheNextDay()
     {
         Game.Boot();
-        DayOne();
+        Game.DayOne();
         Sleep();
         string s = Game.Run("click titleButton", "show");
         Assert.Contains("sound: bgm_title", s);
@@ -127,7 +124,7 @@ public class StartTests
     public void SleepingAtTheSavePointSavesAndShowsTheSleepScreen()
     {
         Game.Boot();
-        DayOne();
+        Game.DayOne();
         // out of range the tap walks toward the save point instead of asking
         string s = Game.Run("tap 0 0", "show");
         Assert.DoesNotContain("PopUpUI", s);
@@ -160,7 +157,7 @@ public class StartTests
     {
         Game.Boot();
         GameData.instance.GetSystem().waitTime = 0;
-        DayOne();
+        Game.DayOne();
         Game.Run("tap 0 0", "wait 0.4", "tap 0 0");
         float t = TimeOfDay;
         Game.Run("wait 0.5");
@@ -181,7 +178,7 @@ public class StartTests
     {
         Game.Boot();
         GameData.instance.GetSystem().waitTime = 0;
-        DayOne();
+        Game.DayOne();
         Sleep();
         Game.Run("click startButton", "wait 2", "tap -3 0", "wait 0.5");
         Assert.Equal(2, WorldManager.instance.Day);

@@ -16,9 +16,6 @@ public class TitleTests
         return text.ToString();
     }
 
-    // From the title through the tutorial and the intro cut scene into day 1.
-    static string StartFirstDay() => Game.Run("click startGameButton", "click TutorialUI/exitButton", "wait 1.5",
-        "click CutSceneDialougeSkipUI/skipButton", "wait 1.5");
 
     // The saved world says the day before the last one has passed (the job is the ending, not the days).
     static void SetDayBeforeLast()
@@ -39,7 +36,7 @@ public class TitleTests
         Game.Boot();
         SetDayBeforeLast();
         NpcManager.instance.NpcPool["NPC_7"].LikeLevel = GameData.instance.GetSystem().npcEndingLikeLevel;
-        StartFirstDay();
+        Game.DayOne();
         string cut = Game.Run("tap 0 0", "wait 0.4", "tap 0 0", "click PopUpUI/okButton", "wait 1.2", "show");
         Assert.Contains("CutSceneDialogueUI/speakerText \"에밀리\"", cut);
         Assert.Contains("portraitImage sprite npc_7_portrait_3", cut);
@@ -95,24 +92,24 @@ public class TitleTests
         int endingLevel = GameData.instance.GetSystem().npcEndingLikeLevel;
         // Life at 0 during the day: the death ending, though NPC_2 is at the ending level.
         npc2.LikeLevel = endingLevel;
-        StartFirstDay();
+        Game.DayOne();
         WorldManager.instance.Player.DecLife(1000);
         Assert.Contains("world Ending ending_death(Clone)", Game.Run("wait 1.5", "show"));
         Game.Run("back", "wait 1.2");
 
         // Alive when the last day ends: NPC_2's ending (it has no cut scene), then the plain one.
         npc2.LikeLevel = endingLevel;
-        StartFirstDay();
+        Game.DayOne();
         WorldManager.instance.Ending();
         string ending = Game.Run("wait 1.2", "show");
         Assert.Contains("EndingUI/endingText \"할머니 댁에서 따뜻한 밥을 먹었다.\"", ending);
         Assert.DoesNotContain("CutScene", ending);
         Game.Run("back", "wait 1.2");
-        StartFirstDay();
+        Game.DayOne();
         WorldManager.instance.Ending();
         Assert.Contains("world Ending ending_last_day(Clone)", Game.Run("wait 1.2", "show"));
         Game.Run("back", "wait 1.2");
-        StartFirstDay();
+        Game.DayOne();
         WorldManager.instance.Player.DecLife(1000);
         Game.Run("wait 1.5", "back", "wait 1.2");
         Assert.Equal(new[] { "ENDING_DEATH", "ENDING_NPC_2", "ENDING_LAST_DAY" }, EndingManager.instance.ClearEndingIdList);
@@ -145,7 +142,7 @@ public class TitleTests
         Assert.Contains("SettingUI/SFXDisableImage", screen);
         Assert.Contains("SettingUI/BGMDisableImage", screen);
         Assert.Contains("SettingUI/VibeDisableImage", screen);
-        Assert.DoesNotContain("sound:", Game.Run("click SettingUI/ExitButton") + StartFirstDay());
+        Assert.DoesNotContain("sound:", Game.Run("click SettingUI/ExitButton") + Game.DayOne());
         string hit = Out(() => WorldManager.instance.Player.OnCollisionCar());
         Assert.DoesNotContain("vibrate", hit);
         Assert.DoesNotContain("sound:", hit);

@@ -11,7 +11,7 @@ public class UpgradeTests
     static void StartDay1()
     {
         Game.Boot();
-        Game.Run("click HomeTitleUI/startGameButton", "click TutorialUI/exitButton", "wait 2", "click skipButton", "wait 3");
+        Game.DayOne();
         StepOff();
     }
 

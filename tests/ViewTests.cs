@@ -19,7 +19,8 @@ public class ViewTests
     static void StartDay1()
     {
         Game.Boot();
-        Game.Run("click HomeTitleUI/startGameButton", "click TutorialUI/exitButton", "wait 2", "click skipButton", "wait 3.5", "tap -1 -1.6", "wait 1");
+        Game.DayOne();
+        Game.Run("wait 0.5", "tap -1 -1.6", "wait 1");
     }
 
     // Values of f over the frames of a command (its wait sampled in 0.05 s steps).
@@ -77,7 +78,8 @@ public class ViewTests
         Game.Run("wait 1");
         Assert.Equal(y0, clouds.position.y, 2);
 
-        Game.Run("click HomeTitleUI/startGameButton", "click TutorialUI/exitButton", "wait 2", "click skipButton", "wait 3.5", "tap -1 -1.6", "wait 0.3");
+        Game.DayOne();
+        Game.Run("wait 0.5", "tap -1 -1.6", "wait 0.3");
         var npc = NpcManager.instance.NpcPool["NPC_7"].transform;
         var probe = new GameObject("probe").AddComponent<RenderProbe>();
         probe.target = npc;
