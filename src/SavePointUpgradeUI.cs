@@ -31,6 +31,7 @@ public class SavePointUpgradeUI : MonoBehaviour, ILocalizationObsever
 
     void Awake()
     {
+        LocalizationManager.instance.registerObserver(this);
         Notify();
         nextButton.onClick.AddListener(NextButtonEvent);
         skipButton.onClick.AddListener(SkipButtonEvent);

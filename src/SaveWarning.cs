@@ -15,8 +15,9 @@ public class SaveWarning : MonoBehaviour, ILocalizationObsever
     void Awake()
     {
         okButton.onClick.AddListener(OkButtonEvent);
-        // Texts are localized once at Awake; this observer is not registered here, so later
-        // language changes are not applied.
+        // Registered so Notify refreshes the texts when the language changes; Notify is also run
+        // once here to fill them at start.
+        LocalizationManager.instance.registerObserver(this);
         Notify();
     }
 

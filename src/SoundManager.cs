@@ -94,18 +94,14 @@ public class SoundManager : MonoBehaviour
 
     public void PlayBackground(AudioClip clip)
     {
-        if (!BGMSource.enabled)
-        {
-            return;
-        }
-
-        // Compares by clip name, so playing the same clip again does not restart it.
+        // Compares by clip name, so playing the same clip again does not restart it. The clip is
+        // kept while the source is off, so enabling it plays the track of the current screen.
         if (!lastPlayedBackgroundFileName.Equals(clip.name))
         {
             lastPlayedBackgroundFileName = clip.name;
 
             BGMSource.clip = clip;
-            BGMSource.Play();
+            PlayBackground();
         }
     }
 

@@ -78,11 +78,11 @@ public class NpcTests
         Assert.Equal(80f, P.Life);
         Assert.Null(P.GetItemId());
 
-        P.SetItemId("ITEM_WOOD");
+        P.SetItemId("SPECIAL_LETTER");
         R("tap 5 1.5", "wait 1.5");
         Talk("4 3");
         R("click DialogueSelectUI/PresentButton", "click DialoguePresentUI/skipButoon", "click DialoguePresentUI/nextButton");
-        Assert.Equal("ITEM_WOOD", P.GetItemId());
+        Assert.Equal("SPECIAL_LETTER", P.GetItemId());
         Assert.Equal(0, N("NPC_4").LikeExp);
         float clock = Clock;
         R("wait 1");
@@ -177,7 +177,8 @@ public class NpcTests
         Assert.Contains("npcLikeInfoUI/likeExp \"0 / 100\"", list);
         Assert.Contains("loveContent/NpcLikeItemButtonUI(Clone)[0] [button] sprite item_blind", list);
         Assert.Contains("sosoContent/NpcLikeItemButtonUI(Clone)[1] [button]", list);
-        Assert.Contains("hateContent/NpcLikeItemButtonUI(Clone) [button]", list);
+        Assert.Contains("hateContent/NpcLikeItemButtonUI(Clone)[1] [button]", list);
+        Assert.DoesNotContain("loveContent/NpcLikeItemButtonUI(Clone)[2]", list); // every plain item is sorted
         string ad = R("click NpcLikeListUI/npcLikeInfoUI/loveContent/NpcLikeItemButtonUI(Clone)[0]", "wait 0.2", "show");
         Assert.Contains("ad: ", ad);
         Assert.Contains("loveContent/NpcLikeItemButtonUI(Clone)[0] [button] sprite item_bread_ui", ad);

@@ -109,7 +109,7 @@ public class ServiceTests : IDisposable
         // A skipped AdMob ad rewards nothing.
         Assert.Equal(new[] { "unity" }, Ads(Ad("hateContent")));
         RewardBasedVideoAd.NextSkipped = true;
-        Assert.Equal(new[] { "admob" }, Ads(Ad("loveContent", 2)));
+        Assert.Equal(new[] { "admob" }, Ads(Ad("hateContent", 1)));
         Assert.Equal(before + 3, Rewards);
     }
 

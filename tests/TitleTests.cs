@@ -147,8 +147,10 @@ public class TitleTests
         Assert.DoesNotContain("vibrate", hit);
         Assert.DoesNotContain("sound:", hit);
 
-        // Back on in the game: effects and vibration come back.
-        Assert.DoesNotContain("DisableImage", Game.Run("click GameUI/settingsButton", "click VibeButton", "click SFXButton", "click BGMButton", "show"));
+        // Back on in the game: the day's music, effects and vibration come back.
+        string back = Game.Run("click GameUI/settingsButton", "click VibeButton", "click SFXButton", "click BGMButton", "show");
+        Assert.DoesNotContain("DisableImage", back);
+        Assert.Contains("sound: bgm_day", back);
         hit = Game.Run("click SettingUI/ExitButton", "wait 3") + Out(() => WorldManager.instance.Player.OnCollisionCar());
         Assert.Contains("vibrate", hit);
         Assert.Contains("sound: sfx_car_hit", hit);
@@ -196,10 +198,15 @@ public class TitleTests
         Assert.Equal("시작하기", table.GetLocalizedValue("HOME_TITLE_UI_GAME_START"));
         Assert.Equal("NO_SUCH_KEY", table.GetLocalizedValue("NO_SUCH_KEY"));
         Game.Run("back", "back");
-        CanvasManager.instance.homeTitleUI.startGameText.text = "x";
-        CanvasManager.instance.applicaitonQuitUI.titleText.text = "x";
+        var canvas = CanvasManager.instance;
+        canvas.saveWarning.gameObject.SetActive(true);
+        canvas.savePointUpgradeUI.gameObject.SetActive(true);
+        canvas.homeTitleUI.startGameText.text = canvas.applicaitonQuitUI.titleText.text = "x";
+        canvas.saveWarning.okText.text = canvas.savePointUpgradeUI.giveButtonText.text = "x";
         table.LoadLocalization();
-        Assert.Equal("시작하기", CanvasManager.instance.homeTitleUI.startGameText.text);
-        Assert.Equal("종료", CanvasManager.instance.applicaitonQuitUI.titleText.text);
+        Assert.Equal("시작하기", canvas.homeTitleUI.startGameText.text);
+        Assert.Equal("종료", canvas.applicaitonQuitUI.titleText.text);
+        Assert.Equal(table.GetLocalizedValue("SAVE_WARNING_OK"), canvas.saveWarning.okText.text);
+        Assert.Equal(table.GetLocalizedValue("SAVE_POINT_UPGRADE_UI_GIVE"), canvas.savePointUpgradeUI.giveButtonText.text);
     }
 }
