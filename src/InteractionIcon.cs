@@ -25,6 +25,8 @@ public class InteractionIcon : MonoBehaviour
 
     public void Show()  
     {   
+        // A pending HideRoutine and its fade-out would otherwise still hide the icon.
+        StopAllCoroutines();
         this.icon.gameObject.SetActive(true);
         this.iconSpriteRenderer.color = new Color(1, 1, 1, 0);
         StartCoroutine(Util.FadeTo(1, this.showTime, this.iconSpriteRenderer));

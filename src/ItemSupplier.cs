@@ -63,13 +63,14 @@ public class ItemSupplier : MonoBehaviour
     }
 
     /// <summary>
-    /// Refills to the configured count and reenables the animation and icon.
+    /// Refills to the configured count and reenables the animation, its collider and the icon.
     /// </summary>
     public void InitSupplyCount()
     {
         this.supplyCount = 
             GameData.instance.ItemSupplierDic[this.id].itemSupplierSupplyCount;
         this.animator.Play(STATE_ENABLE);
+        this.StartCoroutine("UpdateBoxColliderSize");
         this.interactionIcon.SetActive(true);
     }
 

@@ -531,9 +531,8 @@ public class Npc : MonoBehaviour
         int retLevel = LikeLevel;
         int retExp = LikeExp;
         int plusExp = Mathf.Abs(argExp);
-        // The comparison uses the raw argument, but the subtraction uses its absolute value. With
-        // a negative argument, 10 exp and -5 give 5.
-        if (retExp < argExp)
+        // The loss is the argument's absolute value, so 10 exp and -5 or 5 both give 5.
+        if (retExp < plusExp)
         {
             retExp = 0;
         }

@@ -88,7 +88,7 @@ public class NpcLikeInfoUI : MonoBehaviour
             if (adDictionary[itemId] == true)
             {
                 // Items whose ad was already watched get a click action that does nothing.
-                buttonUIDictionary[itemId].Init(GameData.instance.SpriteFileDic[GameData.instance.ItemDic[itemId].spriteFileName], () => { });
+                buttonUIDictionary[itemId].Init(GameData.instance.SpriteFileDic[GameData.instance.ItemDic[itemId].uiSpriteFileName], () => { });
             }
             // 광고 시청 하기 전 빛 가림 아이템 이미지
             else

@@ -48,27 +48,24 @@ public class NpcLikeItemADManager : MonoBehaviour
     {
         SaveData saveData = (SaveData)SecurityPlayerPrefs.GetObject(SecurityPlayerPrefs.Keys.OBJECT_NPC_LIKE_ITEM_AD_MANAGER_DATA);
 
-        // 없을 시 기본 개별 npc에 대한 리스트 초기화
-        if (saveData == null)
-        {
-            // With no save, every NPC gets an entry for every item, all false; items added to
-            // GameData later are absent from loaded saves.
-            foreach (string npcId in GameData.instance.NpcDic.Keys)
-            {
-                Dictionary<string, bool> items = new Dictionary<string, bool>();
-
-                foreach (string itemId in GameData.instance.ItemDic.Keys)
-                {
-                    items.Add(itemId, false);
-                }
-
-                NpcItemAdDictionary.Add(npcId, items);
-            }
-        }
         // 있을 시 load
-        else
+        if (saveData != null)
         {
             NpcItemAdDictionary = saveData.npcItemAdDictionary;
+        }
+        // 없을 시 기본 개별 npc에 대한 리스트 초기화
+        // Every NPC gets an entry for every item, false where the save has none, so NPCs and items
+        // added to GameData after a save was written are filled in.
+        foreach (string npcId in GameData.instance.NpcDic.Keys)
+        {
+            Dictionary<string, bool> items = NpcItemAdDictionary.ContainsKey(npcId) ? NpcItemAdDictionary[npcId] : new Dictionary<string, bool>();
+
+            foreach (string itemId in GameData.instance.ItemDic.Keys)
+            {
+                items.TryAdd(itemId, false);
+            }
+
+            NpcItemAdDictionary[npcId] = items;
         }
     }
     #endregion

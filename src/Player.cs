@@ -301,8 +301,7 @@ public class Player : MonoBehaviour
         // LateUpdate.
         itemToolTipY = itemToolTip.transform.position.y;
         itemToolTip.transform.parent = null;
-        // Uses the base max life. GameStart later raises maxLife with upgrades but does not
-        // recompute this, e.g. base 90 gives a threshold of 30 even if max becomes 120.
+        // Uses the base max life; GameStart recomputes it once upgrades have raised maxLife.
         injuryLife = maxLife / 3.0f;
         isActiveInjruyMask = false;
         // Update stays off until StopAwakeAni re-enables it.
@@ -582,6 +581,7 @@ public class Player : MonoBehaviour
         var savePointUpgradeAbility = SavePointUpgradeManager.instance.GetSavePointUpgradeAbility();
         moveSpeed = system.playerMoveSpeed + savePointUpgradeAbility.speed;
         maxLife = system.playerMaxLife + savePointUpgradeAbility.life;
+        injuryLife = maxLife / 3.0f;
         maxHungry = system.playerMaxHungry + savePointUpgradeAbility.hungry;
         // Full stats only on day 1. Later days keep the loaded or previous life and hunger.
         if(WorldManager.instance.Day == 1) {

@@ -40,6 +40,8 @@ public class PopUpUI : MonoBehaviour
     void OkButtonEvent()
     {
         SoundManager.instance.PlayButton();
+        // Restored before okAction, so a screen that okAction opens keeps the back action it sets.
+        BackButtonManager.instance.SetPreviousAction();
         okAction();
         gameObject.SetActive(false);
     }

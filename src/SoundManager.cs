@@ -150,6 +150,8 @@ public class SoundManager : MonoBehaviour
         }
 
         SFXSources[index].clip = clip;
+        // RandomizeSfx may have left a random pitch on this source.
+        SFXSources[index].pitch = 1f;
         SFXSources[index].Play();
     }
 

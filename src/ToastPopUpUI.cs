@@ -17,7 +17,8 @@ public class ToastPopUpUI : MonoBehaviour
     public void Init(string contents)
     {
         contentsText.text = contents;
-        // Hides itself after appearTime seconds; each Init schedules another hide.
+        // Hides itself after appearTime seconds; a new Init replaces the hide still pending.
+        CancelInvoke("Disappear");
         Invoke("Disappear", appearTime);
     }
 

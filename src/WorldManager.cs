@@ -68,9 +68,10 @@ public class WorldManager : MonoBehaviour
         }
         else if (instance != this)
         {
-            // Destroy takes effect only at the end of the frame, so the duplicate still runs the
-            // init calls below.
+            // Destroy takes effect only at the end of the frame, so the duplicate returns before
+            // the init calls below.
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
         Init();

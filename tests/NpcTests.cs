@@ -106,8 +106,9 @@ public class NpcTests
         R("click PopUpUI/okButton");
         Assert.Equal(3, N("NPC_4").LikeLevel);
         Assert.True(NpcManager.instance.HasEndingLikeLevel());
-        R("click DialogueUI/skipButoon", "click DialogueUI/nextButton", "click GameUI/npcListButton",
-          "click NpcLikeListUI/buttonContent/NpcButtonUI(Clone)[4]");
+        // OK gave the back key back to the game: it pauses at once
+        Assert.Contains("PauseUI/exitButton", R("click DialogueUI/skipButoon", "click DialogueUI/nextButton", "back", "show"));
+        R("back", "click GameUI/npcListButton", "click NpcLikeListUI/buttonContent/NpcButtonUI(Clone)[4]");
         string info = R("show");
         Assert.Contains("npcLikeInfoUI/likeLevel \"3\"", info);
         Assert.Contains("npcLikeInfoUI/likeExp \"MAX LEVEL\"", info);
@@ -189,6 +190,19 @@ public class NpcTests
         R("click NpcLikeListUI/exitButton", "wait 0.5");
         Assert.True(Clock > clock);
         Assert.Contains("[button] sprite item_bread", R("click GameUI/npcListButton", "show"));
+
+        // a save from before ITEM_NAIL and NPC_4 were in the data: their entries start unrevealed
+        var ads = NpcLikeItemADManager.instance.NpcItemAdDictionary;
+        ads["NPC_7"].Remove("ITEM_NAIL");
+        ads.Remove("NPC_4");
+        NpcLikeItemADManager.instance.Save();
+        SecurityPlayerPrefs.Save();
+        Game.Boot(Host.PrefsFolder);
+        Game.DayOne();
+        list = R("click GameUI/npcListButton", "show") + R("click NpcLikeListUI/buttonContent/NpcButtonUI(Clone)[4]", "show");
+        Assert.DoesNotContain("error", list);
+        Assert.DoesNotContain("exception", list);
+        Assert.Contains("hateContent/NpcLikeItemButtonUI(Clone)[1] [button] sprite item_blind", list);
     }
 
     [Fact]

@@ -41,6 +41,8 @@ public class StartTests
         // CS1_1 is typed letter by letter; skip shows it whole, end chains to CS1_2 without an animation step
         s = Game.Run("click exitButton", "wait 1.2", "show");
         Assert.Contains("sound: bgm_cutscene", s);
+        CutScene cut = UnityEngine.Object.FindObjectsOfType<CutScene>()[0];
+        Assert.False(cut.bgmSources[0].mute || cut.sfxSources[0].mute);
         Assert.Contains("CutSceneDialogueUI/speakerText \"나\"", s);
         Assert.Contains("CutSceneDialogueUI/contentsSkipButton [button]", s);
         Assert.DoesNotContain("여기가 어디지...", s);

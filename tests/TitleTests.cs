@@ -142,7 +142,11 @@ public class TitleTests
         Assert.Contains("SettingUI/SFXDisableImage", screen);
         Assert.Contains("SettingUI/BGMDisableImage", screen);
         Assert.Contains("SettingUI/VibeDisableImage", screen);
-        Assert.DoesNotContain("sound:", Game.Run("click SettingUI/ExitButton") + Game.DayOne());
+        string day = Game.Run("click SettingUI/ExitButton", "click HomeTitleUI/startGameButton", "click TutorialUI/exitButton", "wait 2");
+        // the opening cut scene's own music and effects are muted too
+        CutScene cut = UnityEngine.Object.FindObjectsOfType<CutScene>()[0];
+        Assert.True(cut.bgmSources[0].mute && cut.sfxSources[0].mute);
+        Assert.DoesNotContain("sound:", day + Game.Run("click CutSceneDialougeSkipUI/skipButton", "wait 3"));
         string hit = Out(() => WorldManager.instance.Player.OnCollisionCar());
         Assert.DoesNotContain("vibrate", hit);
         Assert.DoesNotContain("sound:", hit);

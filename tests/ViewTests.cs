@@ -56,6 +56,13 @@ public class ViewTests
         treeAlphas = Track(() => tree.color.a, "tap 0.5 -3.5", 1.5f);
         Assert.True(Between(treeAlphas, 0.5f, 1));
         Assert.Equal(1f, treeAlphas.Last());
+
+        // out of range and back before the fade-out ends: the icon fades in again and stays
+        Game.Run("tap -3 -2.3", "wait 3", "tap -1.5 -2.3", "wait 0.25");
+        alphas = Track(() => icon.color.a, "tap -3 -2.3", 1.5f);
+        Assert.True(icon.gameObject.activeSelf);
+        Assert.True(Between(alphas, 0, 1));
+        Assert.Equal(1f, alphas.Last());
     }
 
     [Fact]

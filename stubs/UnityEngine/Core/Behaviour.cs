@@ -12,7 +12,9 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value) =>
             Coroutines.Start(this, Messages.Call(this, methodName, value) as IEnumerator, methodName);
         public void StopCoroutine(string methodName) => Coroutines.Stop(c => c.owner == this && c.method == methodName);
+        public void StopAllCoroutines() => Coroutines.Stop(c => c.owner == this);
         public void Invoke(string methodName, float time) => World.invokes.Add((this, methodName, Time.time + time));
+        public void CancelInvoke(string methodName) => World.invokes.RemoveAll(i => i.mb == this && i.method == methodName);
     }
 
     public class YieldInstruction { }
